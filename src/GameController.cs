@@ -45,9 +45,9 @@ public class GameController : MonoBehaviour
                 levels[level_num + 1] = true;
                 DataSave.levels = levels;
             }
-            // Every even score moves to levels[score / 2]. For example, score 4 activates
-            // levels[2], and score 0 activates levels[0].
-            if (score_ % 2 == 0) { setActiveLevel(levels[score_ / 2]); }
+            // Every even score that did not win moves to levels[score / 2]. For example, score 4
+            // activates levels[2], and score 0 activates levels[0].
+            else if (score_ % 2 == 0) { setActiveLevel(levels[score_ / 2]); }
         }
     }
     /// <summary>
@@ -583,6 +583,8 @@ public class GameController : MonoBehaviour
                                 upward_speed += upward_acc;
                                 forbidden = i;
                                 Play(hit);
+                                // A win has ended the round and cleared blocks, so this frame stops here.
+                                if (!game) return;
                             }
                         }
             }
