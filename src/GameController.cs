@@ -512,8 +512,9 @@ public class GameController : MonoBehaviour
     public AudioSource fail;
     public void GameOver()
     {
-        // Every round end, win or fall, requests an ad before clearing platforms.
-        AdManager.ad.showAd();
+        // Every round end, win or fall, requests an ad before clearing platforms, unless "no ads"
+        // was bought.
+        if (DataSave.Ads) AdManager.ad.showAd();
         foreach (GameObject destroyed_block in blocks)
         {
             Object.Destroy(destroyed_block);
