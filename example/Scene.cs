@@ -73,10 +73,10 @@ public class Scene
             return new Sprite { name = name };
         GameObject item = new GameObject(name) { active = false };
         uiObjects.Add(item);
-        Image image = type != typeof(Text) ? item.AddComponent<Image>() : null;
-        if (type == typeof(Button))
-            return item.AddComponent<Button>();
-        return (object)image ?? item.AddComponent<Text>();
+        if (type == typeof(Text))
+            return item.AddComponent<Text>();
+        Image image = item.AddComponent<Image>();
+        return type == typeof(Button) ? item.AddComponent<Button>() : image;
     }
 
     /// <summary>

@@ -368,12 +368,14 @@ namespace UnityEngine
 
         public static string GetString(string key)
         {
-            return HasKey(key) ? Keys[key] : "";
+            string value;
+            return Keys.TryGetValue(key, out value) ? value : "";
         }
 
         public static int GetInt(string key)
         {
-            return HasKey(key) ? int.Parse(Keys[key]) : 0;
+            string value;
+            return Keys.TryGetValue(key, out value) ? int.Parse(value) : 0;
         }
 
         public static void SetString(string key, string value)
@@ -388,7 +390,8 @@ namespace UnityEngine
 
         public static void Save()
         {
-            File.WriteAllLines(Path.GetFullPath("PlayerPrefs.txt"), Keys.Select(pair => pair.Key + "=" + pair.Value));
+            Dictionary<string, string> saved = Keys;
+            File.WriteAllLines(loadedFrom, saved.Select(pair => pair.Key + "=" + pair.Value));
         }
     }
 }
