@@ -79,7 +79,7 @@ public class AdManager : MonoBehaviour {
         }
         private void RequestBanner()
         {
-            string adUnitId = AdManager.ad.android_id;
+            string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? AdManager.ad.ios_id : AdManager.ad.android_id;
 
             this.bannerView = new InterstitialAd(adUnitId);
 
@@ -145,8 +145,9 @@ public class AdManager : MonoBehaviour {
         public void HandleAdClosed(object sender, EventArgs args)
         {
             print("HandleAdClosed event received");
-            // An interstitial is shown once. Requesting a new one on close keeps one loading for
-            // the next showAd.
+            // An interstitial is shown once. It is released, and requesting a new one on close keeps
+            // one loading for the next showAd.
+            this.bannerView.Destroy();
             this.RequestBanner();
         }
 

@@ -480,6 +480,7 @@ public class GameController : MonoBehaviour
 
     public void GameStart()
     {
+        forbidden = -1;
         // This runs the score setter against the previous levels array, so it briefly activates
         // that array's first level. The next two lines replace it.
         score = 0;

@@ -224,7 +224,7 @@ public class UIManager : MonoBehaviour {
 	
 		public MainMenu(){
 			ui_mgr.actions[0].onClick.AddListener(() => {
-				Application.OpenURL(ui_mgr.android_rate_link);
+				Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? ui_mgr.ios_rate_link : ui_mgr.android_rate_link);
 			});
 			ui_mgr.play.onClick.AddListener(() => {
 				MenuPage.Go(ui_mgr.levelmenu); 
