@@ -539,7 +539,7 @@ public class GameController : MonoBehaviour
             // upward_speed*100. For example, u_x 0.02 and speed 0.0003 give 2.2 right and 0.03
             // down.
             Vector3 vect = new Vector3(((GameObject)blocks[blocks.Count-1]).transform.position.x + ball_ph.u_x*110 - 2*Random.Range(0,1), ((GameObject)blocks[blocks.Count-1]).transform.position.y - upward_speed*100, 0);
-            activeB = (GameObject)Instantiate(block, vect, new Quaternion());
+            activeB = Instantiate(block, vect, new Quaternion());
             blocks.Add(activeB);
         }
     }

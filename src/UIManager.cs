@@ -100,43 +100,43 @@ public class UIManager : MonoBehaviour {
 			int sextant;
 			float fract, vsf, mid1, mid2;
 			
-			m = l + l - (float)v;
-			sv = ((float)v - m ) / (float) v;
+			m = l + l - v;
+			sv = (v - m ) / v;
 			h *= 6.0f;
 			sextant = (int)h;
 			fract = h - sextant;
-			vsf = (float)v * sv * fract;
+			vsf = v * sv * fract;
 			mid1 = m + vsf;
-			mid2 = (float)v - vsf;
+			mid2 = v - vsf;
 			switch (sextant)
 			{
 			case 0:
-				r = (float)v;
+				r = v;
 				g = mid1;
 				b = m;
 				break;
 			case 1:
 				r = mid2;
-				g = (float)v;
+				g = v;
 				b = m;
 				break;
 			case 2:
 				r = m;
-				g = (float)v;
+				g = v;
 				b = mid1;
 				break;
 			case 3:
 				r = m;
 				g = mid2;
-				b = (float)v;
+				b = v;
 				break;
 			case 4:
 				r = mid1;
 				g = m;
-				b = (float)v;
+				b = v;
 				break;
 			case 5:
-				r = (float)v;
+				r = v;
 				g = m;
 				b = mid2;
 				break;
