@@ -42,8 +42,7 @@ public class DataSave{
         {
             if (!PlayerPrefs.HasKey("Sound"))
                 sound = true;
-            bool b = PlayerPrefs.GetInt("Sound") == 1;
-            return b;
+            return PlayerPrefs.GetInt("Sound") == 1;
         }
         set
         {
@@ -75,8 +74,7 @@ public class DataSave{
             if (!PlayerPrefs.HasKey("AdsNo"))
                 Ads = true;
             // AdsNo == 1 means ads stay on, and on is the default.
-            bool b = PlayerPrefs.GetInt("AdsNo") == 1;
-            return b;
+            return PlayerPrefs.GetInt("AdsNo") == 1;
         }
         set
         {

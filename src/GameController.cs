@@ -566,8 +566,7 @@ public class GameController : MonoBehaviour
             active_level.Update();
             for (int i = blocks.Count - 1; i >= 0; i--)
             {
-                GameObject bll;
-                bll = (GameObject)blocks[i];
+                GameObject bll = (GameObject)blocks[i];
                     // A hit needs the ball within delta + u_y of the platform top (y + 0.524) and
                     // within delta + 0.2 horizontally. With delta 0.3 that is 0.5 either side.
                     if (Mathf.Abs(bll.transform.position.y + 0.5f + 0.024f - ball.transform.position.y) < delta + ball_ph.u_y)
