@@ -17,14 +17,14 @@ public class DataSave{
             bool[] result = new bool[12];
             string text = PlayerPrefs.GetString("Levels");
             // The stored string must be at least 12 chars long.
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < result.Length; i++)
                 result[i] = text[i] == 'u';
             return result;
         }
         set
         {
             char[] text = new char[12];
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < text.Length; i++)
             {
                 if (value[i])
                     text[i] = 'u';

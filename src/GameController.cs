@@ -197,9 +197,9 @@ public class GameController : MonoBehaviour
         Level[] lvs = new Level[23456789];
         Level rnd = new RandomLevel();
         lvs[0]=new FirstLevel();
-        for (long i = 1; i < 23456789; i++)
+        for (long i = 1; i < lvs.Length; i++)
             lvs[i] = rnd;
-        levelsets[11] = new LevelSet(lvs, 23456789);
+        levelsets[11] = new LevelSet(lvs, lvs.Length);
     }
 
     void Start()
