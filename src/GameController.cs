@@ -599,16 +599,16 @@ public class GameController : MonoBehaviour
             // Fall test: a line runs through the newest platform with the slope of the placement
             // step (k2 / k1), dropped 20 units. The round is lost once the ball is below it. With
             // k1 2.2, k2 -0.03 and the platform at (0, -5), the line is y = -0.0136x - 25.
-            GameObject first_platform = (GameObject)blocks[blocks.Count-1];
+            GameObject newest_platform = (GameObject)blocks[blocks.Count-1];
             float k1 = ball_ph.u_x*110;
             float k2 = -upward_speed*100;
-            float shift = (k2 / k1);
-            float x1 = first_platform.transform.position.x;
-            float y2 = first_platform.transform.position.y;
-            float c = -(shift * x1 - y2)-20;
+            float slope = (k2 / k1);
+            float x1 = newest_platform.transform.position.x;
+            float y1 = newest_platform.transform.position.y;
+            float c = -(slope * x1 - y1)-20;
             float x2 = ball.transform.position.x;
-            float y1 = ball.transform.position.y;
-            if (y1 < (shift * x2 + c))
+            float y2 = ball.transform.position.y;
+            if (y2 < (slope * x2 + c))
             {
                 succes = false;
                 Play(fail);
