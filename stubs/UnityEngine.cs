@@ -395,13 +395,3 @@ namespace UnityEngine
         }
     }
 }
-
-namespace UnityEngine.SceneManagement
-{
-    /// <summary>
-    /// The scripts name this namespace in using lines only.
-    /// </summary>
-    public static class SceneManager
-    {
-    }
-}

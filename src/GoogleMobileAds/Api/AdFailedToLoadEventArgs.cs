@@ -1,7 +1,4 @@
 using System;
-using GoogleMobileAds.Api;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace GoogleMobileAds.Api
 {
